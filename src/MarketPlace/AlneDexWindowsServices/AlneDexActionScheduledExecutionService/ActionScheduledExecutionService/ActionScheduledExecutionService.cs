@@ -27,6 +27,10 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
         private bool inTransaction = false;
         private IContainer components;
 
+        public ActionScheduledExecutionService() {
+            InitializeComponent();
+        }
+
         private enum Mode {
             Normal = 0,
             SpecificQuery = 1,

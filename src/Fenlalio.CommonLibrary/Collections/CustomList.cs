@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+namespace Fenlalio.CommonLibrary.Collections {
+    public class CustomList<T> : List<T> {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Fenlalio.CommonLibrary.WindowsServicesBase.Reporting {
+    public enum ReportType {
+        Information,
+        Error,
+    }
+}
