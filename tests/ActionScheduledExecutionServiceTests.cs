@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.IO;
 using AlneDex.StandIn;
 using AlneDex.WindowsServices.ActionScheduledExecution;
 using MySqlConnector;
@@ -27,7 +28,10 @@ public class ActionScheduledExecutionServiceTests {
 
     [Fact]
     public void ExecutesDueActionsAndOptionsOnly() {
+        var standInOutput = new StringWriter();
+        Console.SetOut(standInOutput);
         Assert.Equal("a211,o211,f1-0", RunOneCycle("", "('a', 1, 'd', NULL, UTC_DATE()), ('o', 2, 'd', NULL, UTC_DATE()), ('f', 1, 'd', NULL, '2100-1-1')"));
+        Assert.Contains("Option o on d", standInOutput.ToString());
     }
 
     [Fact]

@@ -14,6 +14,6 @@ CREATE TABLE ActionSchedule (
 );
 
 CREATE PROCEDURE GetActionScheduleToExecute(StartIdx BIGINT, EndIdx BIGINT, CurrentDate DATETIME)
-    SELECT * FROM (SELECT *, ROW_NUMBER() OVER (ORDER BY ScheduledDate, Id) AS RowIdx FROM ActionSchedule
+    SELECT * FROM (SELECT *, ROW_NUMBER() OVER (ORDER BY ScheduledDate, Id) RowIdx FROM ActionSchedule
         WHERE ExecutionState = 1 AND ScheduledDate <= CurrentDate) Due
     WHERE RowIdx BETWEEN StartIdx AND EndIdx;

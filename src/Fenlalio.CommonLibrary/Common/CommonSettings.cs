@@ -9,7 +9,7 @@ namespace Fenlalio.CommonLibrary.Common {
         public static String SystemCompanyCode => ConfigurationManager.AppSettings["SystemCompanyCode"];
 
         public static String GetAllMessagesAndStackTrace(this Exception exception) {
-            StringBuilder result = new StringBuilder();
+            var result = new StringBuilder();
             for (Exception current = exception; current != null; current = current.InnerException) {
                 result.AppendLine(current.Message).AppendLine(current.StackTrace);
             }

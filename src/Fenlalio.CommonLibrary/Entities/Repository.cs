@@ -14,10 +14,10 @@ namespace Fenlalio.CommonLibrary.Entities {
 
     public class Repository {
         public CustomList<T> GetCustomList<T>(RepositoryParameterCollection parameters, String name, Boolean isStoredProcedure) where T : new() {
-            CustomList<T> result = new CustomList<T>();
-            using (MySqlCommand command = CreateCommand(parameters, name, isStoredProcedure))
+            var result = new CustomList<T>();
+            using (var command = CreateCommand(parameters, name, isStoredProcedure))
             using (command.Connection)
-            using (MySqlDataReader reader = command.ExecuteReader()) {
+            using (var reader = command.ExecuteReader()) {
                 while (reader.Read()) {
                     T item = new T();
                     for (int i = 0; i < reader.FieldCount; i++) {
@@ -33,14 +33,14 @@ namespace Fenlalio.CommonLibrary.Entities {
         }
 
         public void ExecuteNonQuery(RepositoryParameterCollection parameters, String name, Boolean isStoredProcedure) {
-            using (MySqlCommand command = CreateCommand(parameters, name, isStoredProcedure))
+            using (var command = CreateCommand(parameters, name, isStoredProcedure))
             using (command.Connection) {
                 command.ExecuteNonQuery();
             }
         }
 
         private static MySqlCommand CreateCommand(RepositoryParameterCollection parameters, String name, Boolean isStoredProcedure) {
-            MySqlCommand command = new MySqlCommand(name, new MySqlConnection(ConfigurationManager.ConnectionStrings["AlneDex"].ConnectionString)) {
+            var command = new MySqlCommand(name, new MySqlConnection(ConfigurationManager.ConnectionStrings["AlneDex"].ConnectionString)) {
                 CommandType = isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text
             };
             command.Parameters.AddRange(parameters.ToArray());

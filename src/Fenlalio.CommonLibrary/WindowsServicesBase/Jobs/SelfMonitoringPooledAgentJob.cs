@@ -23,7 +23,6 @@ namespace Fenlalio.CommonLibrary.WindowsServicesBase.Jobs {
 
         protected override void OnStart(String[] args) {
             RecoverItems();
-            stopping.Reset();
             poller = new Thread(Poll);
             poller.Start();
         }
