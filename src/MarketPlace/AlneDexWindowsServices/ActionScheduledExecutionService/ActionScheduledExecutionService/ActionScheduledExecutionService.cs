@@ -52,7 +52,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
                     result = GetActionScheduleToExecute(maximumNumberOfItems);
                     break;
                 case Mode.SpecificQuery:
-                    result = GetActionScheduleToExecuteBySpecifQuery(maximumNumberOfItems);
+                    result = GetActionScheduleToExecuteBySpecificQuery(maximumNumberOfItems);
                     break;
                 default:
                     break;
@@ -84,7 +84,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
                     actionSch.Retries++;
                     try {
                         if (actionSch.ActionType == ActionTypeEnum.DocumentAction) {
-                            actionsExecuted = ExecuteActionDocument(actionsExecuted, actionSch);
+                            actionsExecuted = ExecuteDocumentAction(actionsExecuted, actionSch);
                         } else {
                             actionsExecuted = ExecuteDocumentOption(actionsExecuted, actionSch);
                         }
@@ -134,7 +134,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
             return true;
         }
 
-        private static bool ExecuteActionDocument(bool actionsExecuted, ActionSchedule actionSch) {
+        private static bool ExecuteDocumentAction(bool actionsExecuted, ActionSchedule actionSch) {
                 using (TenderingSupportServiceClient tenderingSupportServiceClient = new TenderingSupportServiceClient()) {
                     var message = new ExecuteDocumentActionRequestMessage(new RequestMessageInfo() {
                         ApplicationName = CommonSettings.ApplicationName,
@@ -168,7 +168,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
             }) { EntitiesToUpdate = new CustomListDataContract<ActionScheduleUpdateDataContract> { Items = new CustomList<ActionScheduleUpdateDataContract>() } };
         }
 
-        private CustomList<ActionSchedule> GetActionScheduleToExecuteBySpecifQuery(int maxValue) {
+        private CustomList<ActionSchedule> GetActionScheduleToExecuteBySpecificQuery(int maxValue) {
             var parameters = new RepositoryParameterCollection();
             parameters.AddInParameter(
                 "StartIdx",
