@@ -76,7 +76,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
                 ShouldCreateLog = false
             };
 
-            using (var transaction = btScheduleEvent) {
+            using (btScheduleEvent) {
                 CUDActionScheduleBusinessTransaction cudActionSchedule = new CUDActionScheduleBusinessTransaction(btScheduleEvent) { Input = new CUDActionScheduleBusinessTransactionInput { EntitiesToUpdate = new CustomList<ActionSchedule>() } };
                 Boolean actionsExecuted = false;
                 if (actionSch != null) {
@@ -156,8 +156,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
         #region data query
 
         private CustomList<ActionSchedule> GetActionScheduleToExecute(int maximumNumberOfItems) {
-            var actionSch = ActionSchedule.Repository.GetActionScheduleToExecute(DateTime.UtcNow, 1, maximumNumberOfItems);
-            return actionSch;
+            return ActionSchedule.Repository.GetActionScheduleToExecute(DateTime.UtcNow, 1, maximumNumberOfItems);
         }
 
         private static CUDActionScheduleRequestMessage GetCUDActionScheduleRequestMessage() {
@@ -184,9 +183,7 @@ namespace AlneDex.WindowsServices.ActionScheduledExecution {
                 DbType.DateTime2,
                 DateTime.UtcNow);
 
-            CustomList<ActionSchedule> tasks = ActionSchedule.Repository.GetCustomList<ActionSchedule>(parameters, QueryName, true);
-
-            return tasks;
+            return ActionSchedule.Repository.GetCustomList<ActionSchedule>(parameters, QueryName, true);
         }
 
         private Mode GetExecutionMode() {
